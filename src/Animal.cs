@@ -18,6 +18,16 @@ public class Animal : MonoBehaviour
         Enemie
     };
 
+    /// <summary>
+    /// The animator's "moveType" values: walking 0 (MoveAbility), flying 1 (FlyAbility), sleeping 2.
+    /// </summary>
+    public enum EMoveType
+    {
+        Walk,
+        Fly,
+        Sleep
+    }
+
     [Header("Использовать данные из облака (лист по имени + Abilities)")]
     public bool useCloudData;
     

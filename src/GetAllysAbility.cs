@@ -169,6 +169,8 @@ public class GetAllysAbility : ActiveAbility
 
     public override void UncheckItem(GameObject item)
     {
-        this.RemoveActivator(item);
+        // CheckItem added the animal's AllyAbility, so that is the activator that leaves.
+        var animal = item.GetComponent<Animal>();
+        if (animal != null) this.RemoveActivator(animal.GetAbility<AllyAbility>());
     }
 }

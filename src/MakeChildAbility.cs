@@ -155,9 +155,9 @@ public class MakeChildAbility : ActiveAbility
 
         UIController.Instance.FadeTo(new Color(0, 0, 0, 0), 1f);
 
-        // Random.Range with int bounds excludes the maximum, so childsPerBirth of 1 always yields
-        // 0 children and 3 yields 1 or 2.
-        int childsCount = Random.Range(1, childsPerBirth);
+        // Random.Range with int bounds excludes the maximum, hence the + 1: childsPerBirth of 1
+        // always yields 1 child and 3 yields 1 to 3.
+        int childsCount = Random.Range(1, childsPerBirth + 1);
 
         for (int i = 0; i < childsCount; i++)
         {

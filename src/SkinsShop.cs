@@ -137,8 +137,8 @@ public class SkinsShop : ShopPanel
 
     /// <summary>
     /// Selecting an unbought skin tries to buy it; on success it recurses once, now taking the
-    /// bought branch. On a failed purchase selectedSkin stays as it was, yet the clicked item is
-    /// still labelled "Selected".
+    /// bought branch. On a failed purchase selectedSkin stays as it was, and so does the item
+    /// labelled "Selected".
     /// </summary>
     public void SelectSkin(int index)
     {
@@ -162,7 +162,7 @@ public class SkinsShop : ShopPanel
         {
             item.stateText.text = "Select";
         }
-        skinsItems[index].stateText.text = "Selected";
+        skinsItems[selectedSkin].stateText.text = "Selected";
     }
 
     public override void OnOpen()

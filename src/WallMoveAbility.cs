@@ -48,6 +48,12 @@ public class WallMoveAbility : MoveAbility
 
     override protected void Move()
     {
+        // The player's stick drives its main MoveAbility; a climbing player takes that input, as
+        // FlyAbility does.
+        var main = GetAbility<MoveAbility>();
+        if (playerAbility && main != this)
+            moveDirection = main.moveDirection;
+
         totalVelocity = animal.transform.forward * moveDirection.z * moveSpeed * speedMultiplyer;
 
 

@@ -1,0 +1,13 @@
+using System;
+
+/// <summary>
+/// One row of a skins shop's balance sheet.
+/// </summary>
+[Serializable]
+public class SkinCloudData
+{
+    public string name;
+    public int bonusStats;
+    public int maxStats;
+    public int price;
+}
