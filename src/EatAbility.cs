@@ -9,6 +9,17 @@ public class EatAbility : ActiveAbility
     [Header("Eat")]
     public Food food;
     public float biteSize = 10f;
+    public PlayerTriggerCollider trigger;
+
+    public override void AbilityStart()
+    {
+        base.AbilityStart();
+        // Food entering the trigger comes through CheckItem; corpses also come from PredatorAbility.
+        if (trigger != null)
+        {
+            trigger.itemCheckers.Add(this);
+        }
+    }
 
     public override void Act()
     {

@@ -25,6 +25,10 @@ public class PassiveAbility : Ability
     {
         base.OnActivate();
 
+        // OnEnable can activate an ability that AbilityStart already started; one loop runs, not two.
+        if (mainCoroutine != null)
+            StopCoroutine(mainCoroutine);
+
         switch (type)
         {
             case RefreshType.Update:
