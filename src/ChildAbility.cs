@@ -124,11 +124,12 @@ public class ChildAbility : PassiveAbility
 
     public void GrowUp()
     {
+        // Children restored at load grow up before DelayedStart has looked these abilities up.
         parent.RemoveDeactivator(this);
-        allyAbility.RemoveDeactivator(this);
+        GetAbility<AllyAbility>().RemoveDeactivator(this);
         AddDeactivator(this);
 
-        moveAbility.speedMultiplyer = 1f;
+        GetAbility<MoveAbility>().speedMultiplyer = 1f;
         animal.transform.localScale = Vector3.one * 0.75f;
 
         if (parentFemale != null)

@@ -26,8 +26,10 @@ public class KeepStatsMaxedAbility : PassiveAbility
 
     private void Update()
     {
+        var was = active;
         active = playerAbility && ageAbility.currentAge == ageAbility.ages.LastItem();
-        if (active)
+        // The loop starts when the last age is reached, not again every frame.
+        if (active && !was)
         {
             base.AbilityStart();
         }

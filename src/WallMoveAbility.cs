@@ -180,6 +180,9 @@ public class WallMoveAbility : MoveAbility
     /// </summary>
     public override void AnimalOnCollisionStay(Collision col)
     {
+        // Animal forwards collisions to every checker; a blocked WallMove leaves gravity alone.
+        if (!active)
+            return;
         falling = false;
         if(fallCoroutine != null)
         {

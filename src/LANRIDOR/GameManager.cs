@@ -56,9 +56,13 @@ namespace LANRIDOR
                 CloudHelper.Instance.LoadData();
             }
 
+            // A panel initializes when shown, and its previews need it active, so each hidden one
+            // is shown for a moment.
             foreach (var shop in GetComponentsInChildren<ShopPanel>(true))
             {
-                shop.Initialize();
+                bool shown = shop.gameObject.activeSelf;
+                shop.gameObject.SetActive(true);
+                shop.gameObject.SetActive(shown);
             }
         }
 

@@ -475,8 +475,10 @@ namespace UnityEngine
             }
             foreach (var entry in previous)
             {
-                // A pair whose collider was destroyed, deactivated or disabled is forgotten without an Exit.
-                if (!current.ContainsKey(entry.Key) && Present(entry.Value.a) && Present(entry.Value.b))
+                // A pair whose collider was destroyed, deactivated or disabled, or whose colliders now
+                // belong to one Rigidbody (an object parented into the body), is forgotten without an Exit.
+                if (!current.ContainsKey(entry.Key) && Present(entry.Value.a) && Present(entry.Value.b)
+                    && entry.Value.a.attachedRigidbody != entry.Value.b.attachedRigidbody)
                 {
                     Send(entry.Value, "Exit");
                 }
