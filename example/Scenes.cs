@@ -338,7 +338,7 @@ namespace Example
             if (fighter)
             {
                 float radius = k == Kind.Boar ? 10 : 12;
-                Ab<AgressiveAbility>(go, "Agressive", a => { Timed(a, 1); a.triggerCollider = trigger; a.agressiveRadius = radius; a.letItGoRadius = radius * 2; });
+                Ab<AgressiveAbility>(go, "Agressive", a => { Timed(a, 1); a.triggerCollider = trigger; a.agressiveRadius = radius; a.letItGoRadius = k == Kind.BossBear ? 40 : radius * 2; });
             }
             if (k == Kind.Bison) Ab<NeutralAbility>(go, "Neutral");
             if (k == Kind.BossBear) Ab<BossAbility>(go, "Boss");

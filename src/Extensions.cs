@@ -68,15 +68,6 @@ public static class Extensions
         return list[list.Count - 1];
     }
 
-    public static T LastItem<T>(this T[] array)
-    {
-        if (array == null || array.Length == 0)
-        {
-            return default(T);
-        }
-        return array[array.Length - 1];
-    }
-
     /// <summary>
     /// The vector moved by a random offset from -range to range on x and on z.
     /// </summary>
