@@ -6,7 +6,6 @@ namespace UnityStandardAssets.CrossPlatformInput
     public static class CrossPlatformInputManager
     {
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        private static readonly HashSet<string> buttons = new HashSet<string>();
 
         /// <summary>
         /// The value last set for the axis, 0 when never set.
@@ -19,21 +18,6 @@ namespace UnityStandardAssets.CrossPlatformInput
         public static void SetAxis(string name, float value)
         {
             axes[name] = value;
-        }
-
-        public static bool GetButton(string name)
-        {
-            return buttons.Contains(name);
-        }
-
-        public static void SetButtonDown(string name)
-        {
-            buttons.Add(name);
-        }
-
-        public static void SetButtonUp(string name)
-        {
-            buttons.Remove(name);
         }
     }
 }

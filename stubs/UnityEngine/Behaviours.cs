@@ -135,12 +135,10 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
     /// <summary>A running coroutine: a stack of iterators (a yielded IEnumerator runs nested) and what it waits for.</summary>
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
-        internal enum Wait { None, NextFrame, Seconds, Realtime, FixedUpdate, EndOfFrame, Routine }
+        internal enum Wait { None, NextFrame, Seconds, FixedUpdate, EndOfFrame, Routine }
 
         internal readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -171,7 +169,6 @@ namespace UnityEngine
             {
                 case Wait.NextFrame: return Time.frameCount > yieldFrame;
                 case Wait.Seconds: return Time.frameCount > yieldFrame && Time.timeD + 1e-6 >= until;
-                case Wait.Realtime: return Time.frameCount > yieldFrame && Time.unscaledD + 1e-6 >= until;
                 case Wait.Routine: return waitingOn.done;
                 default: return true;
             }
@@ -221,10 +218,6 @@ namespace UnityEngine
                         until = Time.timeD + w.seconds;
                         wait = Wait.Seconds;
                         return;
-                    case WaitForSecondsRealtime w:
-                        until = Time.unscaledD + w.waitTime;
-                        wait = Wait.Realtime;
-                        return;
                     case WaitForFixedUpdate _:
                         wait = Wait.FixedUpdate;
                         return;
@@ -240,20 +233,13 @@ namespace UnityEngine
     }
 
     /// <summary>Waits in scaled game time.</summary>
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    /// <summary>Waits in unscaled time.</summary>
-    public sealed class WaitForSecondsRealtime
-    {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
+    public sealed class WaitForFixedUpdate { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 }

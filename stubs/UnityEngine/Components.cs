@@ -56,51 +56,38 @@ namespace UnityEngine
 
     public enum AnimatorUpdateMode
     {
-        Normal,
-        AnimatePhysics,
         UnscaledTime
     }
 
-    /// <summary>Plays nothing; a store of parameters. Every trigger set is also listed in order in triggers.</summary>
+    /// <summary>Plays nothing; a store of parameters.</summary>
     public class Animator : Behaviour
     {
         [NonSerialized] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NonSerialized] readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        [NonSerialized] public List<string> triggers = new List<string>();
 
         public AnimatorUpdateMode updateMode;
 
         public void SetTrigger(string name)
         {
             bools[name] = true;
-            triggers.Add(name);
         }
 
-        public void ResetTrigger(string name) { bools[name] = false; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0f;
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) => ints.TryGetValue(name, out var v) ? v : 0;
-        public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
     }
 
-    /// <summary>Plays nothing; keeps the play state. The last clip given to PlayOneShot is kept in lastOneShot.</summary>
+    /// <summary>Plays nothing; keeps the play state.</summary>
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
         [NonSerialized] bool playing, paused;
-        [NonSerialized] public AudioClip lastOneShot;
 
         public bool isPlaying => playing;
-
-        public void Play()
-        {
-            playing = true;
-            paused = false;
-        }
 
         public void Pause()
         {
@@ -116,8 +103,7 @@ namespace UnityEngine
             playing = true;
         }
 
-        public void PlayOneShot(AudioClip clip) { lastOneShot = clip; }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { lastOneShot = clip; }
+        public void PlayOneShot(AudioClip clip) { }
     }
 
     public class AudioClip : Object { }
@@ -126,13 +112,8 @@ namespace UnityEngine
 
     public class RenderTexture : Texture
     {
-        public int width, height, depth;
-
         public RenderTexture(int width, int height, int depth)
         {
-            this.width = width;
-            this.height = height;
-            this.depth = depth;
         }
     }
 

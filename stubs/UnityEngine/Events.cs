@@ -23,16 +23,6 @@ namespace UnityEngine.Events
             Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
-        }
-
         /// <summary>
         /// Calls a snapshot of the listeners, so a listener may add or remove listeners.
         /// </summary>
@@ -58,16 +48,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             Calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            Calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            Calls.Clear();
         }
 
         public void Invoke(T0 arg0)

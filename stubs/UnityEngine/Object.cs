@@ -27,7 +27,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) => ReferenceEquals(this, other);
         public override int GetHashCode() => RuntimeHelpers.GetHashCode(this);
-        public override string ToString() => name + " (" + GetType().FullName + ")";
 
         public static Object Instantiate(Object original) => Cloner.Clone(original, Cloner.Place.Original, null, default, default);
         public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);

@@ -1,7 +1,6 @@
 // Stands in for the engine's UI components (UnityEngine.UI): buttons, images and texts that hold state only; nothing is drawn.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
@@ -34,17 +33,6 @@ namespace UnityEngine.UI
         {
             get { return m_OnClick; }
             set { m_OnClick = value; }
-        }
-
-        /// <summary>
-        /// A click: invokes onClick only while the button is active, enabled and interactable.
-        /// </summary>
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (gameObject.activeInHierarchy && enabled && interactable)
-            {
-                onClick.Invoke();
-            }
         }
     }
 

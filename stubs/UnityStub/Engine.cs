@@ -20,8 +20,6 @@ namespace UnityStub
 
         static string prefsPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AnimalLife", "PlayerPrefs.txt");
 
-        public static int FrameCount => Time.frameCount;
-
         /// <summary>The PlayerPrefs file; setting it reloads the prefs from that file.</summary>
         public static string PrefsPath
         {
@@ -53,7 +51,7 @@ namespace UnityStub
             }
             RunStarts();
             Call("Update");
-            Resume(Coroutine.Wait.NextFrame, Coroutine.Wait.Seconds, Coroutine.Wait.Realtime);
+            Resume(Coroutine.Wait.NextFrame, Coroutine.Wait.Seconds);
             Call("LateUpdate");
             Resume(Coroutine.Wait.EndOfFrame);
             RunDestroys();
