@@ -274,6 +274,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AnAlly_DefendsAgainstAnAggressiveAnimal_WhileThePlayerStandsStill()
+        {
+            Find("FemaleWolf").transform.position = Player.transform.position + Player.transform.forward;
+            Run("wait 0.1", "click GroupButton");
+            var boar = Object.Instantiate(GamePrefabs.Instance.bots[1], Player.transform.position + new Vector3(6, 0.4f, -3), Quaternion.identity);
+            var health = boar.GetAbility<Health>();
+
+            Run("wait 10");
+
+            Assert.True(health.Value < health.maxValue);
+        }
+
+        [Fact]
         public void PastTheGroupsCap_NoOneIsRecruited_AndTheInfoAsksForTheUpgrade()
         {
             var females = Object.FindObjectsOfType<AllyAbility>().Select(a => a.animal).ToList();
