@@ -97,6 +97,8 @@ public class AgressiveAbility : PassiveAbility {
 				pathFinder.target = animal.transform;
 
 				triggerCollider.itemCheckers.Remove (this);
+				// No UncheckItem comes once unregistered, so what was inside is forgotten here.
+				otherAnimals.Clear ();
 			}
 		}
 

@@ -140,7 +140,7 @@ public class AllyAbility : PassiveAbility
 
         isAlly = true;
         ally = animal;
-        animal.side = Animal.Side.Ally;
+        this.animal.side = Animal.Side.Ally;
 
         pathFindAbility.target = ally.transform;
         triggerCollider.itemCheckers.Add(this);

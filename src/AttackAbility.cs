@@ -94,6 +94,11 @@ public class AttackAbility : ActiveAbility {
 	
 	public override void Act ()
 	{
+		if (!CheckEndurance ())
+		{
+			return;
+		}
+
 		base.Act ();
 
 		foreach (GameObject g in trigger.collidedObjects)
@@ -162,7 +167,7 @@ public class AttackAbility : ActiveAbility {
 
 		if (endurance != null)
 		{
-			endurance.Change (- 5);
+			endurance.Change (- enduranceCost);
 		}
 	}
 

@@ -111,7 +111,7 @@ public class BtnUrl : MonoBehaviour {
 		if (!isMoreGames) {
 			// Every company except one opens the Android market scheme with the bundle id. That
 			// one opens the Amazon app store page instead.
-			if (Application.companyName != "ValnoNix" && Application.companyName != "ValnoNix") {
+			if (Application.companyName != "ValnoNix" && Application.companyName != "Valno Nix") {
 				Application.OpenURL ("market://details?id=" + Application.bundleIdentifier);
 			} else {
 				Application.OpenURL ("http://www.amazon.com/gp/mas/dl/android?p=" + Application.bundleIdentifier);

@@ -36,6 +36,10 @@ public class CameraRig : MonoBehaviour {
             {
                 vertical = Mathf.Lerp(rigReplacer.eulerAngles.x + 360, originRotation.x, 0.5f);
             }
+            else if(rigReplacer.eulerAngles.x > 180f && originRotation.x < 180f)
+            {
+                vertical = Mathf.Lerp(rigReplacer.eulerAngles.x, originRotation.x + 360, 0.5f);
+            }
 
             transform.rotation = Quaternion.Euler(rigReplacer.eulerAngles.Y(vertical));
         }

@@ -33,6 +33,10 @@ public class ChangeMoveTypeAbility : PassiveAbility
             {
                 targetAnimal = pathFind.target.GetComponent<Animal>();
             }
+            else
+            {
+                targetAnimal = null;
+            }
         }
 
         if (targetAnimal != null)

@@ -120,6 +120,9 @@ public class ChildAbility : PassiveAbility
             parent.childsCount--;
             PlayerPrefs.SetInt("childsCount", parent.childsCount);
         }
+
+        if (runTargetTransform != null)
+            Destroy(runTargetTransform.gameObject);
     }
 
     public void GrowUp()
@@ -127,6 +130,7 @@ public class ChildAbility : PassiveAbility
         // Children restored at load grow up before DelayedStart has looked these abilities up.
         parent.RemoveDeactivator(this);
         GetAbility<AllyAbility>().RemoveDeactivator(this);
+        GetAbility<PeacefulAbility>().RemoveDeactivator(this);
         AddDeactivator(this);
 
         GetAbility<MoveAbility>().speedMultiplyer = 1f;

@@ -133,6 +133,8 @@ public class FlyAbility : MoveAbility
 
 		if (trigger != null)
 			trigger.itemCheckers.Remove(this);
+        // Unregistered, it sees nothing leave, so the next take-off starts from an empty list.
+        grounds.Clear();
 
         animal.rb.useGravity = true;
         // Cleared so a later take-off does not start with forward thrust still held.

@@ -106,8 +106,9 @@ public class Food : MonoBehaviour {
                 }
                 else
                 {
-                    // Infinite food resets its progress and can be eaten again.
+                    // Infinite food resets its progress and can be eaten again; this bite finished it.
                     progress = 0;
+                    return 1 - curr;
                 }
             }
         }

@@ -141,10 +141,11 @@ public class GrabAbility : ActiveAbility
             if (animal != null)
             {
                 var child = animal.GetAbility<ChildAbility>();
-                if (child != null && child.gameObject.activeSelf)
+                if (child != null && child.gameObject.activeSelf && makeChildAbility != null && !childs.Contains(child))
                 {
                     // Children are tracked only when makeChildAbility exists, since childs is null
-                    // otherwise. Active children in range enable feeding.
+                    // otherwise, and once each, as the release checks what is in range again.
+                    // Active children in range enable feeding.
                     childs.Add(child);
                 }
             }
@@ -160,7 +161,7 @@ public class GrabAbility : ActiveAbility
             if (animal != null)
             {
                 var child = animal.GetAbility<ChildAbility>();
-                if (child != null)
+                if (child != null && makeChildAbility != null)
                 {
                     childs.Remove(child);
                 }

@@ -66,7 +66,8 @@ public class MakeChildAbility : ActiveAbility
         // Assumes the first activator is the home GameObject added in CheckItem.
         home = (activators[0] as GameObject).transform;
 
-        var female = getAllysAbility.allies.RandomItem();
+        // The partner is chosen as CheckItem counts one: an active ally that is not a child.
+        var female = getAllysAbility.allies.FindAll(o => o.gameObject.activeSelf && o.GetAbility<ChildAbility>() == null).RandomItem();
 
         if (female == null || home == null)
         {

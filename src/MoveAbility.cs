@@ -80,9 +80,9 @@ public class MoveAbility : PassiveAbility
     {
         if (moveSound != null)
         {
-            // Speed per refresh step is used to start and pause the move sound; between 0.3 and
-            // 0.8 the sound keeps its state.
-            velocity = Vector3.Distance(lastPosition, animal.transform.position) / refreshTime;
+            // Speed over the frame is used to start and pause the move sound; between 0.3 and 0.8
+            // the sound keeps its state.
+            velocity = Vector3.Distance(lastPosition, animal.transform.position) / Time.deltaTime;
 
             if (velocity > 0.8f)
             {
@@ -90,7 +90,7 @@ public class MoveAbility : PassiveAbility
                 {
                     animal.audioSource.clip = moveSound;
                     animal.audioSource.volume = 10;
-                    animal.audioSource.UnPause();
+                    animal.audioSource.Play();
                 }
             }
             else if (velocity < 0.3f)

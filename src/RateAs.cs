@@ -104,10 +104,10 @@ public class RateAs : MonoBehaviour {
 			starsOn[i].SetActive(false);
 			starsOff[i].SetActive(true);
 		}
-		if (Application.companyName != "ValnoNix" && Application.companyName != "ValnoNix") {
+		if (Application.companyName != "ValnoNix" && Application.companyName != "Valno Nix") {
 			if (n < 4) {
 				// The address is looked up again here rather than read from the email field.
-				Application.OpenURL ("mailto:" + GetEmail() + "?subject=" + Application.productName + "&body=I rate this game at " + n);
+				Application.OpenURL ("mailto:" + GetEmail() + "?subject=" + System.Uri.EscapeDataString (Application.productName) + "&body=" + System.Uri.EscapeDataString ("I rate this game at " + n));
 			} else {
 				Application.OpenURL ("market://details?id=" + Application.bundleIdentifier);
 			}

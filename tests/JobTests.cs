@@ -22,9 +22,11 @@ namespace Tests
         [Fact]
         public void Job01_Walk_TheStickDrivesTurnsAndReversesSlower()
         {
+            Player.GetAbility<MoveAbility>().moveSound = new AudioClip();
             Run("axis 0 1", "wait 1");
             Assert.InRange(Player.transform.position.z, 3, 3.3);
             Assert.Equal(0.8f, Player.animator.GetFloat("moveForward"), 2);
+            Assert.True(Player.audioSource.isPlaying);
 
             Run("axis 1 0", "wait 1");
             Assert.Equal(90, Player.transform.eulerAngles.y, 0);
@@ -40,10 +42,16 @@ namespace Tests
         {
             var deer = Find<Bot>("Deer").GetAbility<Health>();
             var bar = Find("EnemyHealthBar");
+            var endurance = Player.GetAbility<Endurance>();
+            endurance.Value = 3;
+            Run("click AttackButton");
+            Assert.Equal(40, deer.Value);
+
+            endurance.Value = 100;
             Run("click AttackButton");
             Assert.Equal(40 - 16, deer.Value);
             Assert.True(bar.activeSelf);
-            Assert.Equal(95.2f, Player.GetAbility<Endurance>().Value, 1);
+            Assert.Equal(95.2f, endurance.Value, 1);
 
             string log = Run("click AttackButton", "click AttackButton");
             Assert.Contains("Mission FirstHunt completed", log);
@@ -159,6 +167,8 @@ namespace Tests
             Assert.True(fly.active);
             Assert.False(Player.rb.useGravity);
             Assert.True(Player.transform.position.y > 2);
+            // The soft camera rig takes half the climb's pitch.
+            Assert.Equal(Angle(Player.transform.eulerAngles.x) / 2, Angle(Object.FindObjectOfType<CameraRig>().transform.eulerAngles.x), 0);
 
             Run("axis 0 0", "press UpButton", "wait 2");
             Assert.True(Player.transform.position.z < -5);
@@ -170,6 +180,17 @@ namespace Tests
             Run("click AbilitiesShopButton", "click BuyFlySpeed", "click BuyFlyManeuver");
             Assert.Equal(3 * 1.2f, fly.flySpeed, 3);
             Assert.Equal(90 + 15, fly.rotateSpeed);
+        }
+
+        [Fact]
+        public void Job10_Fly_ALandingOnThePond_LeavesNoLandButtonForTheNextFlight()
+        {
+            Run("click FlyButton", "axis 0 1", "wait 1", "axis 0 0", "press UpButton", "wait 2.2", "release UpButton", "axis 0 -1", "wait 1.5", "axis 0 0");
+            Assert.True(Find("LandButton").activeSelf);
+
+            Run("click LandButton", "wait 1", "axis 0 1", "wait 5", "axis 0 0", "click FlyButton", "axis 0 1", "wait 1.5");
+            Assert.True(Player.transform.position.y > 2);
+            Assert.False(Find("LandButton").activeSelf);
         }
 
         [Fact]
@@ -330,10 +351,16 @@ namespace Tests
             Assert.Equal(1, PlayerPrefs.GetInt("grownChildsCount"));
             Assert.False(Find("ChildTimerBar").activeSelf);
             Assert.True(female == null);
+            Assert.True(cub.GetAbility<PeacefulAbility>().active);
             var place = cub.transform.position;
 
             Run("load 1", "wait 1");
             Assert.True(Vector3.Distance(place, Find("WolfCub (Clone)").transform.position) < 0.5f);
+
+            // With the grown cub in the group, the next birth takes the female as the partner.
+            Run("axis 1 0", "wait 1", "axis 0 1", "wait 2.3", "axis 0 0", "wait 0.5", "click GroupButton", "load 1", "wait 1");
+            MakeAChild();
+            Assert.NotNull(Assert.Single(Player.GetAbility<GetAllysAbility>().allies).GetAbility<ChildAbility>());
         }
 
         [Fact]
@@ -429,7 +456,7 @@ namespace Tests
             Assert.Equal("OpenURL: http://" + publisher + ".example/privacy-policy", Run("click PolicyButton").Trim());
             Assert.Equal(store, Run("click RateButton").Trim());
             Assert.Equal("OpenURL: https://play.google.com/store/apps/developer?id=" + developer, Run("click MoreGamesButton").Trim());
-            Assert.Equal("OpenURL: mailto:contact@" + publisher + ".example?subject=AnimalLife&body=I rate this game at 2", Run("click Star2").Trim());
+            Assert.Equal("OpenURL: mailto:contact@" + publisher + ".example?subject=AnimalLife&body=I%20rate%20this%20game%20at%202", Run("click Star2").Trim());
             Assert.Equal(new[] { true, true, false, false, false }, Object.FindObjectOfType<RateAs>().starsOn.Select(s => s.activeSelf));
             Assert.Equal(store, Run("click Star5").Trim());
         }

@@ -323,6 +323,18 @@ namespace Tests
             Run("wait 1.5");
             Assert.False(aggressive.activated);
             Assert.Equal("BossStartPos", path.target.name);
+
+            // Given up with the player still in its trigger, the next chase has to reach the player to bite.
+            var health = Player.GetAbility<Health>();
+            Player.transform.position = bear.transform.position + new Vector3(0, -0.5f, 10);
+            Run("wait 5");
+            Player.transform.position = new Vector3(0, 0.3f, 80);
+            bear.transform.position = new Vector3(0, 0.8f, 81.2f);
+            Run("wait 1.5");
+            float before = health.Value;
+            Player.transform.position = new Vector3(8, 0.3f, 81.2f);
+            Run("wait 5");
+            Assert.True(health.Value < before);
         }
 
         [Fact]

@@ -33,8 +33,7 @@ namespace LANRIDOR
         {
             if (counterType == CounterType.Scores)
             {
-                // Both branches read gm, so Scores fails when no GameManager exists.
-                text.text = (!isGame) ? gm.scores.ToString() : gm.scores.ToString();
+                text.text = (!isGame) ? mm.scores.ToString() : gm.scores.ToString();
             }
             else if (counterType == CounterType.Crystals)
             {

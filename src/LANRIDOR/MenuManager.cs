@@ -15,6 +15,7 @@ namespace LANRIDOR
     public class MenuManager : MonoBehaviour
     {
         public int crystals;
+        public int scores;
         public int xp;
 
         void Awake()

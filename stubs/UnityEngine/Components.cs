@@ -85,22 +85,19 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        [NonSerialized] bool playing, paused;
+        [NonSerialized] bool playing;
 
         public bool isPlaying => playing;
 
         public void Pause()
         {
-            if (!playing) return;
             playing = false;
-            paused = true;
         }
 
-        public void UnPause()
+        /// <summary>Plays the clip from its start.</summary>
+        public void Play()
         {
-            if (!paused) return;
-            paused = false;
-            playing = true;
+            playing = clip != null;
         }
 
         public void PlayOneShot(AudioClip clip) { }
