@@ -34,7 +34,7 @@ public class Bot : Animal
         if(GetAbility<AllyAbility>())
         {
             var mapPrefab = GamePrefabs.Instance.mapMark;
-            mapMark = (GameObject)Instantiate(mapPrefab, transform.position + 10 * Vector3.up, mapPrefab.transform.rotation);
+            mapMark = Instantiate(mapPrefab, transform.position + 10 * Vector3.up, mapPrefab.transform.rotation);
             mapMark.transform.SetParent(LANRIDOR.GameManager.Instance.mapMarksContainer);
             var mapRenderer = mapMark.GetComponentInChildren<Renderer>();
             // Reading .material gives this renderer its own material instance, so the colour does
@@ -53,7 +53,7 @@ public class Bot : Animal
         else if (GetAbility<BossAbility>())
         {
             var mapPrefab = GamePrefabs.Instance.mapMark;
-            mapMark = (GameObject)Instantiate(mapPrefab, transform.position, mapPrefab.transform.rotation);
+            mapMark = Instantiate(mapPrefab, transform.position, mapPrefab.transform.rotation);
             mapMark.transform.parent = LANRIDOR.GameManager.Instance.mapMarksContainer;
             var mapRenderer = mapMark.GetComponentInChildren<Renderer>();
             Material mat = mapRenderer.material;

@@ -7,8 +7,8 @@ public class FlyManeuverAbility : PassiveAbility
 
     public override void ApplyCloudData(Animal.CloudAbilitiesData data)
     {
-        baseRotateSpeed = (float)data.baseLevel;
-        perLevelRotateSpeed = (float)data.perLevelBonus;
+        baseRotateSpeed = data.baseLevel;
+        perLevelRotateSpeed = data.perLevelBonus;
     }
 
     /// <summary>

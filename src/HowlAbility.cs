@@ -18,8 +18,8 @@ public class HowlAbility : ActiveAbility
 
     public override void ApplyCloudData(Animal.CloudAbilitiesData data)
     {
-        baseCooldownSec = (float)data.baseLevel;
-        perLevelCooldownSec = (float)data.perLevelBonus;
+        baseCooldownSec = data.baseLevel;
+        perLevelCooldownSec = data.perLevelBonus;
     }
 
     public override float GetScaledAbilityFloatValue()

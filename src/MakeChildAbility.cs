@@ -253,7 +253,7 @@ public class MakeChildAbility : ActiveAbility
     {
         var spawnPosition = female != null ? female.animal.transform.position : animal.transform.position;
         var childBot = Instantiate(GamePrefabs.Instance.childBot,
-                    spawnPosition.RandomizeXZ(1f) + 0.1f * Vector3.up, Quaternion.identity) as GameObject;
+                    spawnPosition.RandomizeXZ(1f) + 0.1f * Vector3.up, Quaternion.identity);
         var child = childBot.GetComponent<Animal>();
         var childAbility = child.GetAbility<ChildAbility>();
         childs.Add(childAbility);
