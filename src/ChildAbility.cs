@@ -138,7 +138,7 @@ public class ChildAbility : PassiveAbility
 
         if (parentFemale != null)
         {
-            GameObject obj = Instantiate(GamePrefabs.Instance.childGrowUpParticles, animal.transform.position, Quaternion.identity);
+            Instantiate(GamePrefabs.Instance.childGrowUpParticles, animal.transform.position, Quaternion.identity);
             // The mother is removed 0.1 s after the particles are spawned.
             Destroy(parentFemale.gameObject, 0.1f);
         }

@@ -89,8 +89,7 @@ public class GrabAbility : ActiveAbility
             foodInMouth = null;
             // Checks again what is still in range so that the next food can be grabbed without
             // leaving the trigger.
-            var collidedObjs = triggerCollider.collidedObjects;
-            foreach (var item in collidedObjs)
+            foreach (var item in triggerCollider.collidedObjects)
             {
                 var allowed = CheckItem(item);
                 if (allowed) { break; }
@@ -179,8 +178,7 @@ public class GrabAbility : ActiveAbility
                 buttonImage.sprite = grabSprite;
             }
             food = null;
-            var collidedObjs = triggerCollider.collidedObjects;
-            foreach (var o in collidedObjs)
+            foreach (var o in triggerCollider.collidedObjects)
             {
                 var allowed = CheckItem(o);
                 if (allowed) { break; }

@@ -226,10 +226,6 @@ public class MakeChildAbility : ActiveAbility
 
     public void RemoveGrownChild(ChildAbility grownChild)
     {
-        int count = PlayerPrefs.GetInt("grownChildsCount");
-
-        var child = new GrownChild(grownChild, grownChild.animal.transform.position);
-
         // Removes only the first entry whose child matches; the list length then becomes the saved
         // count.
         for (int i = 0; i < grownChilds.Count; i++)

@@ -27,9 +27,7 @@ public class RateAs : MonoBehaviour {
 	/// Lowercases and strips spaces before matching. An unknown company yields an empty address.
 	/// </summary>
 	string GetEmail(){
-		string company = string.Empty;
-		company = Application.companyName;
-		company = company.ToLower ().Replace (" ",string.Empty);
+		string company = Application.companyName.ToLower ().Replace (" ",string.Empty);
 		switch (company) {
 			case "dorsatix":
 				company = "contact@publisher01.example";

@@ -43,7 +43,7 @@ public class WaterSurfAbility : PassiveAbility
             {
                 // Height of the animal above the water line less yGap; below amplitude the animal
                 // is treated as surfing.
-                float value = (animal.transform.position).y - yGap - hit.point.y;
+                float value = animal.transform.position.y - yGap - hit.point.y;
 
                 if (value < amplitude)
                 {
