@@ -55,8 +55,8 @@ public class GetAllysAbility : ActiveAbility
 
         if (makeChildAbility != null)
         {
-            var childes = GameObject.FindObjectsOfType<ChildAbility>();
-            foreach (var child in childes)
+            var children = GameObject.FindObjectsOfType<ChildAbility>();
+            foreach (var child in children)
             {
                 var ally = child.GetAbility<AllyAbility>();
 
@@ -79,12 +79,12 @@ public class GetAllysAbility : ActiveAbility
                 animal.transform.rotation);
 
             var allyAnimal = ally.GetComponent<Animal>();
-            var allAbility = allyAnimal.GetAbility<AllyAbility>();
+            var allyAbility = allyAnimal.GetAbility<AllyAbility>();
             // Started by hand so that SetAlly runs on an ability that has been set up.
-            allAbility.ForceStart();
-            allAbility.SetAlly(this.animal);
+            allyAbility.ForceStart();
+            allyAbility.SetAlly(this.animal);
             //add list
-            allies.Add(allAbility);
+            allies.Add(allyAbility);
         }
     }
 

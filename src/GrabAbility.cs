@@ -167,10 +167,10 @@ public class GrabAbility : ActiveAbility
             }
         }
 
-        var right = this.RemoveActivator(item);
+        var wasActivator = this.RemoveActivator(item);
         // When the food leaving was the tracked one, the next candidate still in range takes its
         // place.
-        if (right)
+        if (wasActivator)
         {
             if (food == null) return;
             if (playerAbility)

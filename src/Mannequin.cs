@@ -25,16 +25,16 @@ public class Mannequin : Animal {
         {
             newMannequin = new GameObject("Mannequin", typeof(Mannequin)).GetComponent<Mannequin>();
 
-            var asd = GameObject.Instantiate(Player.Instance, newMannequin.transform);
-            asd.transform.Set(newMannequin.transform);
-            asd.transform.localScale = Vector3.one;
+            var playerCopy = GameObject.Instantiate(Player.Instance, newMannequin.transform);
+            playerCopy.transform.Set(newMannequin.transform);
+            playerCopy.transform.localScale = Vector3.one;
 
             newMannequin.transform.localScale = Vector3.one;
 
-            asd.mapMark = null;
+            playerCopy.mapMark = null;
             // DestroyImmediate removes only the cloned Player component, so the copied child model
             // stays under the mannequin.
-            GameObject.DestroyImmediate(asd);
+            GameObject.DestroyImmediate(playerCopy);
             shopItem.mannequin = newMannequin;
 
             mainMannequin = shopItem.mannequin;

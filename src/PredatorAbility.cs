@@ -38,14 +38,14 @@ public class PredatorAbility : PassiveAbility
             {
                 if (item.Value == 0)
                 {
-                    var it = item.animal;
+                    var deadAnimal = item.animal;
 
-                    it.tag = "food";
-                    eatAbility.food = Food.Check(it.gameObject);
-                    eatAbility.CheckItem(it.gameObject);
+                    deadAnimal.tag = "food";
+                    eatAbility.food = Food.Check(deadAnimal.gameObject);
+                    eatAbility.CheckItem(deadAnimal.gameObject);
 
                     if (grabAbility != null)
-                        grabAbility.CheckItem(it.gameObject);
+                        grabAbility.CheckItem(deadAnimal.gameObject);
                 }
             }
             else

@@ -50,8 +50,8 @@ public class SprintAbility : PassiveAbility
         {
             RemoveDeactivator(this);
 
-            foreach (var moveAbitlity in moveAbilities)
-                moveAbitlity.speedMultiplyer *= GetScaledAbilityFloatValue();
+            foreach (var moveAbility in moveAbilities)
+                moveAbility.speedMultiplyer *= GetScaledAbilityFloatValue();
 
             foreach (var particles in hasteParticles)
                 particles.SetActive(true);
